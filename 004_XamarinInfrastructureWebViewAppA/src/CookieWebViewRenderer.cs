@@ -15,6 +15,8 @@ using Xamarin.Infrastructure.Services.Platform;
 using Xamarin.Infrastructure.Widgets.CookieWebView;
 using Environment = System.Environment;
 
+[assembly: ExportRenderer(typeof(CookieWebView), typeof(Xamarin.Infrastructure.WebViewApp.Android.CookieWebViewRenderer))]
+
 namespace Xamarin.Infrastructure.WebViewApp.Android
 {
     public class CookieWebViewRenderer : WebViewRenderer

@@ -79,7 +79,7 @@ namespace Xamarin.UTerm.Prototype.Droid
             // Essentials and Forms need the activity set up by base.OnCreate, and LoadApplication
             // needs both of them.
             Platform.Init(this, savedInstanceState);
-            Forms.Init(this, savedInstanceState);
+            global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
 
             ZXing.Net.Mobile.Forms.Android.Platform.Init();
             MobileBarcodeScanner.Initialize(Application);

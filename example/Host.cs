@@ -1,0 +1,130 @@
+// The host's part: starts the app on the stand-in Android device as the launcher does, plays the
+// user and the web page (each line one event) and tells what the screen shows.
+using System;
+using System.IO;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Webkit;
+using Stubs;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xamarin.UTerm.Prototype.Droid;
+using AndroidWebView = Android.Webkit.WebView;
+
+namespace Example
+{
+    public class Host
+    {
+        private int _toasts, _dialogs, _activities, _scripts;
+
+        public MainActivity Activity { get; private set; }
+
+        public Page Page => Xamarin.Forms.Application.Current?.MainPage;
+
+        public AndroidWebView WebView => Activity.Renderers.OfType<WebViewRenderer>().Select(r => r.Control).FirstOrDefault();
+
+        /// <summary>A fresh device, then MainActivity launched as the MainLauncher activity.</summary>
+        public static Host Start()
+        {
+            AndroidDevice.Reset();
+            return new Host { Activity = AndroidDevice.Launch<MainActivity>() };
+        }
+
+        /// <summary>The visible layer: loading, error with its message, or the web view.</summary>
+        public string Layer
+        {
+            get
+            {
+                bool Visible(string name) => Page.FindByName<VisualElement>(name).IsVisible;
+                if (Visible("ErrorStack"))
+                    return $"error \"{Page.FindByName<StackLayout>("ErrorStack").Children.OfType<Label>().First().Text}\"";
+                return Visible("WebView") ? "web view" : Visible("LoadingStack") ? "loading" : "none";
+            }
+        }
+
+        public void Do(string line)
+        {
+            var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            var arg = words.Length > 1 ? words[1] : null;
+            switch (words.FirstOrDefault())
+            {
+                case "retry": AndroidDevice.RunOnMain(() => ((IButtonController)Page.FindByName<Button>("RetryButton")).SendClicked()); break;
+                case "open": AndroidDevice.RunOnMain(() => WebView.FollowLink(arg)); break;
+                case "back": AndroidDevice.RunOnMain(() => Activity.OnBackPressed()); break;
+                case "answer": AndroidDevice.DialogAnswer = arg == "yes"; break;
+                case "download": AndroidDevice.RunOnMain(() => WebView.StartDownload(arg, null, words.ElementAtOrDefault(2))); break;
+                case "js": WebView.CallJavascriptInterface("CSharp", arg, words.Skip(2).ToArray()); break;
+                case "camera": AndroidDevice.CameraPicture = ReadPgm(arg); break;
+                case "notification": Com.OneSignal.OneSignal.Current.OpenNotification(); break;
+                case "pause": AndroidDevice.RunOnMain(() => Activity.PerformPause()); break;
+                case "resume": AndroidDevice.RunOnMain(() => Activity.PerformResume()); break;
+                case "pick": Pick(arg); break;
+                case "quit": AndroidDevice.RunOnMain(() => Activity.PerformDestroy()); break;
+                default: Console.WriteLine($"? {line}"); return;
+            }
+            AndroidDevice.WaitIdle();
+        }
+
+        /// <summary>The page's file input opens the chooser, and the user picks the file.</summary>
+        private void Pick(string file)
+        {
+            var callback = new PickedFiles();
+            AndroidDevice.RunOnMain(() => WebView.WebChromeClient.OnShowFileChooser(WebView, callback, new FileInput()));
+            AndroidDevice.WaitIdle();
+            var request = Activity.PendingResults.Keys.First();
+            var data = new Intent { Data = Android.Net.Uri.FromFile(new Java.IO.File(file)) };
+            AndroidDevice.RunOnMain(() => Activity.PerformActivityResult(request, Result.Ok, data));
+        }
+
+        /// <summary>The page's callback for the files its input gets.</summary>
+        public class PickedFiles : Java.Lang.Object, IValueCallback
+        {
+            public void OnReceiveValue(Java.Lang.Object value) =>
+                Console.WriteLine("page got: " + string.Join(", ", (value as Android.Runtime.JavaArray<Java.Lang.Object>)?.Items.Select(u => u.ToString()) ?? new[] { "nothing" }));
+        }
+
+        public class FileInput : WebChromeClient.FileChooserParams
+        {
+            public override Intent CreateIntent() => new Intent(Intent.ActionGetContent);
+        }
+
+        /// <summary>A binary PGM (P5) picture as width, height and gray bytes.</summary>
+        public static (int, int, byte[]) ReadPgm(string file)
+        {
+            var bytes = File.ReadAllBytes(file);
+            var fields = new string[4];
+            var pos = 0;
+            for (var i = 0; i < 4; i++)
+            {
+                while (char.IsWhiteSpace((char)bytes[pos]) || bytes[pos] == '#')
+                    pos = bytes[pos] == '#' ? Array.IndexOf(bytes, (byte)'\n', pos) + 1 : pos + 1;
+                var start = pos;
+                while (!char.IsWhiteSpace((char)bytes[pos]))
+                    pos++;
+                fields[i] = System.Text.Encoding.ASCII.GetString(bytes, start, pos - start);
+            }
+            int width = int.Parse(fields[1]), height = int.Parse(fields[2]);
+            return (width, height, bytes.Skip(pos + 1).Take(width * height).ToArray());
+        }
+
+        /// <summary>What the screen shows, and what happened on the device since the last look.</summary>
+        public void Print(TextWriter output)
+        {
+            output.WriteLine($"screen: {Page?.GetType().Name} | {Layer} | web view at {WebView?.Url ?? "(nothing)"}");
+            if (XHUD.HUD.Message != null)
+                output.WriteLine($"overlay: {XHUD.HUD.Message}");
+            foreach (var toast in AndroidDevice.Toasts.Skip(_toasts))
+                output.WriteLine($"toast: {toast}");
+            foreach (var dialog in AndroidDevice.Dialogs.Skip(_dialogs))
+                output.WriteLine($"dialog: {dialog}");
+            foreach (var intent in AndroidDevice.StartedActivities.Skip(_activities))
+                output.WriteLine($"started: {intent}");
+            foreach (var script in WebView?.Scripts.Skip(_scripts) ?? Enumerable.Empty<string>())
+                output.WriteLine($"script run: {script.Trim().Split('\n')[0]}");
+            (_toasts, _dialogs, _activities, _scripts) = (AndroidDevice.Toasts.Count, AndroidDevice.Dialogs.Count, AndroidDevice.StartedActivities.Count, WebView?.Scripts.Count ?? 0);
+            if (Activity.IsFinishing || Activity.IsDestroyed)
+                output.WriteLine("the app is closed");
+        }
+    }
+}
