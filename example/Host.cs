@@ -28,8 +28,11 @@ namespace Example
         public static Host Start()
         {
             AndroidDevice.Reset();
-            return new Host { Activity = AndroidDevice.Launch<MainActivity>() };
+            return Launch();
         }
+
+        /// <summary>MainActivity launched on the device as it is.</summary>
+        public static Host Launch() => new Host { Activity = AndroidDevice.Launch<MainActivity>() };
 
         /// <summary>The visible layer: loading, error with its message, or the web view.</summary>
         public string Layer

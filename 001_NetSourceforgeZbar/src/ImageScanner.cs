@@ -58,7 +58,7 @@ namespace Net.Sourceforge.Zbar
         }
 
         [Register(".ctor", "()V", "")]
-        public ImageScanner() : base(IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+        public unsafe ImageScanner() : base(IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
         {
             // A subclass activation may already have set the handle, in which case creating a
             // second Java instance must be skipped.
@@ -92,7 +92,7 @@ namespace Net.Sourceforge.Zbar
             return JNIEnv.ToLocalJniHandle(scanner.Results);
         }
 
-        public virtual SymbolSet Results
+        public virtual unsafe SymbolSet Results
         {
             [Register("getResults", "()Lnet/sourceforge/zbar/SymbolSet;", "GetGetResultsHandler")]
             get
@@ -118,7 +118,7 @@ namespace Net.Sourceforge.Zbar
         }
 
         [Register("destroy", "()V", "GetDestroyHandler")]
-        public virtual void Destroy()
+        public virtual unsafe void Destroy()
         {
             _members.InstanceMethods.InvokeVirtualVoidMethod("destroy.()V", this, null);
         }

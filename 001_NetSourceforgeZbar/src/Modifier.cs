@@ -48,7 +48,7 @@ namespace Net.Sourceforge.Zbar
         }
 
         [Register(".ctor", "()V", "")]
-        public Modifier() : base(IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+        public unsafe Modifier() : base(IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
         {
             if (Handle != IntPtr.Zero)
                 return;

@@ -59,7 +59,7 @@ namespace Net.Sourceforge.Zbar
         }
 
         [Register(".ctor", "()V", "")]
-        public Orientation() : base(IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+        public unsafe Orientation() : base(IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
         {
             if (Handle != IntPtr.Zero)
                 return;

@@ -122,7 +122,7 @@ namespace Net.Sourceforge.Zbar
             return JNIEnv.ToLocalJniHandle(symbol.Components);
         }
 
-        public virtual SymbolSet Components
+        public virtual unsafe SymbolSet Components
         {
             [Register("getComponents", "()Lnet/sourceforge/zbar/SymbolSet;", "GetGetComponentsHandler")]
             get
@@ -144,7 +144,7 @@ namespace Net.Sourceforge.Zbar
             return GetObject<Symbol>(jnienv, native__this, JniHandleOwnership.DoNotTransfer).ConfigMask;
         }
 
-        public virtual int ConfigMask
+        public virtual unsafe int ConfigMask
         {
             [Register("getConfigMask", "()I", "GetGetConfigMaskHandler")]
             get { return _members.InstanceMethods.InvokeVirtualInt32Method("getConfigMask.()I", this, null); }
@@ -162,7 +162,7 @@ namespace Net.Sourceforge.Zbar
             return GetObject<Symbol>(jnienv, native__this, JniHandleOwnership.DoNotTransfer).Count;
         }
 
-        public virtual int Count
+        public virtual unsafe int Count
         {
             [Register("getCount", "()I", "GetGetCountHandler")]
             get { return _members.InstanceMethods.InvokeVirtualInt32Method("getCount.()I", this, null); }
@@ -182,7 +182,7 @@ namespace Net.Sourceforge.Zbar
             return JNIEnv.NewString(symbol.Data);
         }
 
-        public virtual string Data
+        public virtual unsafe string Data
         {
             [Register("getData", "()Ljava/lang/String;", "GetGetDataHandler")]
             get
@@ -210,7 +210,7 @@ namespace Net.Sourceforge.Zbar
         /// Bit set whose bit positions are the Modifier constants; for example, testing
         /// (ModifierMask &amp; (1 &lt;&lt; Modifier.Aim)) != 0 checks the Aim bit.
         /// </summary>
-        public virtual int ModifierMask
+        public virtual unsafe int ModifierMask
         {
             [Register("getModifierMask", "()I", "GetGetModifierMaskHandler")]
             get { return _members.InstanceMethods.InvokeVirtualInt32Method("getModifierMask.()I", this, null); }
@@ -231,7 +231,7 @@ namespace Net.Sourceforge.Zbar
         /// <summary>
         /// Returns one of the Orientation values, including -1.
         /// </summary>
-        public virtual int Orientation
+        public virtual unsafe int Orientation
         {
             [Register("getOrientation", "()I", "GetGetOrientationHandler")]
             get { return _members.InstanceMethods.InvokeVirtualInt32Method("getOrientation.()I", this, null); }
@@ -249,7 +249,7 @@ namespace Net.Sourceforge.Zbar
             return GetObject<Symbol>(jnienv, native__this, JniHandleOwnership.DoNotTransfer).Quality;
         }
 
-        public virtual int Quality
+        public virtual unsafe int Quality
         {
             [Register("getQuality", "()I", "GetGetQualityHandler")]
             get { return _members.InstanceMethods.InvokeVirtualInt32Method("getQuality.()I", this, null); }
@@ -270,7 +270,7 @@ namespace Net.Sourceforge.Zbar
         /// <summary>
         /// Returns one of the Symbol type codes above.
         /// </summary>
-        public virtual int Type
+        public virtual unsafe int Type
         {
             [Register("getType", "()I", "GetGetTypeHandler")]
             get { return _members.InstanceMethods.InvokeVirtualInt32Method("getType.()I", this, null); }
@@ -289,7 +289,7 @@ namespace Net.Sourceforge.Zbar
         }
 
         [Register("destroy", "()V", "GetDestroyHandler")]
-        public virtual void Destroy() 
+        public virtual unsafe void Destroy() 
         {
             _members.InstanceMethods.InvokeVirtualVoidMethod("destroy.()V", this, null);
         }
@@ -309,7 +309,7 @@ namespace Net.Sourceforge.Zbar
         }
 
         [Register("getBounds", "()[I", "GetGetBoundsHandler")]
-        public virtual int[] GetBounds()
+        public virtual unsafe int[] GetBounds()
         {
             JniObjectReference result = _members.InstanceMethods.InvokeVirtualObjectMethod("getBounds.()[I", this, null);
             // The Java array is copied into a managed array; changing the result does not change
@@ -331,7 +331,7 @@ namespace Net.Sourceforge.Zbar
         }
 
         [Register("getDataBytes", "()[B", "GetGetDataBytesHandler")]
-        public virtual byte[] GetDataBytes()
+        public virtual unsafe byte[] GetDataBytes()
         {
             JniObjectReference result = _members.InstanceMethods.InvokeVirtualObjectMethod("getDataBytes.()[B", this, null);
             // Raw decoded bytes, kept separately from Data so they are not tied to a string

@@ -55,7 +55,7 @@ namespace Net.Sourceforge.Zbar
             return GetObject<SymbolIterator>(jnienv, native__this, JniHandleOwnership.DoNotTransfer).HasNext;
         }
 
-        public virtual bool HasNext
+        public virtual unsafe bool HasNext
         {
             [Register("hasNext", "()Z", "GetHasNextHandler")]
             get { return _members.InstanceMethods.InvokeVirtualBooleanMethod("hasNext.()Z", this, null); }
@@ -80,7 +80,7 @@ namespace Net.Sourceforge.Zbar
         /// IIterator; callers cast the result, e.g. with JavaCast&lt;Symbol&gt;().
         /// </summary>
         [Register("next", "()Lnet/sourceforge/zbar/Symbol;", "GetNextHandler")]
-        public virtual Java.Lang.Object Next()
+        public virtual unsafe Java.Lang.Object Next()
         {
             JniObjectReference result = _members.InstanceMethods.InvokeVirtualObjectMethod("next.()Lnet/sourceforge/zbar/Symbol;", this, null);
             // The wrapper is created from the returned reference and takes ownership of it.
@@ -100,7 +100,7 @@ namespace Net.Sourceforge.Zbar
         }
 
         [Register("remove", "()V", "GetRemoveHandler")]
-        public virtual void Remove()
+        public virtual unsafe void Remove()
         {
             // Forwards to the Java remove method; any error it throws surfaces as a Java
             // exception.

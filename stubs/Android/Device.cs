@@ -44,12 +44,17 @@ namespace Stubs
         public static int DisplayWidth { get; set; }
         public static int DisplayHeight { get; set; }
         public static List<Exception> Crashes { get; private set; }
+        /// <summary>The device's network: an origin such as https://partner.example served at another origin.</summary>
+        public static Dictionary<string, string> Network { get; private set; }
         public static Activity CurrentActivity { get; internal set; }
         public static Looper MainLooper => Looper.MainLooper;
 
         /// <summary>Lays out a new device: empty folders, the app's manifest read again, no answers given.</summary>
         public static void Reset()
         {
+            // The app that ran on the old device ends with it.
+            if (CurrentActivity is { IsDestroyed: false } running)
+                RunOnMain(running.PerformDestroy);
             Folder = Path.Combine(Path.GetTempPath(), "android-device-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Toasts = new List<string>();
@@ -66,6 +71,7 @@ namespace Stubs
             DisplayWidth = 1080;
             DisplayHeight = 1920;
             Crashes = new List<Exception>();
+            Network = new Dictionary<string, string>();
             CurrentActivity = null;
             Build.VERSION.SdkInt = BuildVersionCodes.R;
             ReadManifest();
@@ -89,6 +95,10 @@ namespace Stubs
             foreach (var item in manifest.Descendants("application").Elements("meta-data"))
                 MetaData.PutString((string)item.Attribute(android + "name"), (string)item.Attribute(android + "value"));
         }
+
+        /// <summary>Where the device's network sends a request for the URI.</summary>
+        internal static Uri Route(Uri uri) =>
+            Network.TryGetValue(uri.GetLeftPart(UriPartial.Authority), out var origin) ? new Uri(new Uri(origin), uri.PathAndQuery) : uri;
 
         /// <summary>A folder of the device, made when first asked for.</summary>
         internal static string Dir(params string[] parts)
@@ -160,10 +170,10 @@ namespace Stubs
         {
             var quiet = 0;
             var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMs);
-            while (quiet < 5 && DateTime.UtcNow < deadline)
+            while (quiet < 8 && DateTime.UtcNow < deadline)
             {
                 Thread.Sleep(20);
-                quiet = Looper.MainLooper.IsIdle && Volatile.Read(ref _pending) == 0 ? quiet + 1 : 0;
+                quiet = Looper.MainLooper.IsIdle && Volatile.Read(ref _pending) == 0 && ThreadPool.PendingWorkItemCount == 0 ? quiet + 1 : 0;
             }
         }
 

@@ -42,6 +42,7 @@ namespace Android.Webkit
         public LayerType LayerType { get; private set; }
         public WebViewClient WebViewClient => _client;
         public WebChromeClient WebChromeClient => _chromeClient;
+        public IReadOnlyDictionary<string, Java.Lang.Object> JavascriptInterfaces => _interfaces;
 
         /// <summary>Every script the web view was asked to run, in order.</summary>
         public List<string> Scripts { get; } = new List<string>();
@@ -113,7 +114,7 @@ namespace Android.Webkit
                     var uri = new System.Uri(url);
                     if (uri.Scheme != "http" && uri.Scheme != "https")
                         return (url, "net::ERR_UNKNOWN_URL_SCHEME");
-                    using var request = new HttpRequestMessage(HttpMethod.Get, uri);
+                    using var request = new HttpRequestMessage(HttpMethod.Get, AndroidDevice.Route(uri));
                     var cookie = CookieManager.Instance.GetCookie(url);
                     if (!string.IsNullOrEmpty(cookie))
                         request.Headers.Add("Cookie", cookie);

@@ -128,8 +128,14 @@ namespace Xamarin.Forms.Platform.Android
             CreateRenderers(application.MainPage);
         }
 
+        private static readonly PropertyInfo IsPlatformEnabled =
+            typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+
+        /// <summary>Each element is put on the platform (its pending alerts go out); web views get their renderer.</summary>
         private void CreateRenderers(Element element)
         {
+            if (element is VisualElement)
+                IsPlatformEnabled.SetValue(element, true);
             if (element is VisualElement visual && Registrar.Registered.GetHandlerType(element.GetType()) is Type handler
                 && typeof(IVisualElementRenderer).IsAssignableFrom(handler))
             {
