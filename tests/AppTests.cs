@@ -65,6 +65,7 @@ namespace Tests
             Assert.Equal(new[] { LaunchUrl }, host.WebView.RequestedUrls);
             Assert.Equal("error \"net::ERR_NAME_NOT_RESOLVED\"", host.Layer);
             Assert.True(host.Activity.Window.Flags.HasFlag(WindowManagerFlags.KeepScreenOn));
+            Assert.Equal("#FFFFFFFF", host.Activity.Window.StatusBarColor.ToString());
             Assert.Contains(AndroidDevice.PermissionRequests, r => r.RequestCode == 105 && r.Permissions.Contains(Android.Manifest.Permission.AccessFineLocation));
             Assert.False(Directory.Exists(serviceWorker));
             Assert.Empty(AndroidDevice.Crashes);

@@ -187,7 +187,6 @@ namespace Android.App
         protected virtual void OnStart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
-        protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
         public virtual void OnBackPressed() => Finish();
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
@@ -198,7 +197,6 @@ namespace Android.App
         public void PerformStart() => OnStart();
         public void PerformResume() => OnResume();
         public void PerformPause() => OnPause();
-        public void PerformStop() => OnStop();
 
         public void PerformDestroy()
         {

@@ -63,8 +63,6 @@ namespace Android.Net
 
         public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
 
-        public string Scheme => _text.Contains(':') ? _text.Substring(0, _text.IndexOf(':')) : null;
-
         public string Path => System.Uri.TryCreate(_text, UriKind.Absolute, out var u) ? System.Uri.UnescapeDataString(u.AbsolutePath) : null;
 
         public string LastPathSegment => Path?.TrimEnd('/').Split('/')[^1];

@@ -100,7 +100,6 @@ namespace Android.OS
         public string GetString(string key) => _values.TryGetValue(key, out var v) ? v as string : null;
         public long GetLong(string key, long defaultValue) => _values.TryGetValue(key, out var v) && v is long l ? l : defaultValue;
         public object Get(string key) => _values.TryGetValue(key, out var v) ? v : null;
-        public bool ContainsKey(string key) => _values.ContainsKey(key);
     }
 
     public enum BuildVersionCodes
@@ -132,8 +131,6 @@ namespace Android.OS
         /// <summary>The shared storage's public folder of that type.</summary>
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) =>
             new Java.IO.File(AndroidDevice.Dir("sdcard", type));
-
-        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(AndroidDevice.Dir("sdcard"));
     }
 }
 
@@ -144,9 +141,6 @@ namespace Java.IO
         public File(string path) => AbsolutePath = System.IO.Path.GetFullPath(path);
 
         public string AbsolutePath { get; }
-        public string Path => AbsolutePath;
-        public string Name => System.IO.Path.GetFileName(AbsolutePath);
-        public bool Exists() => System.IO.File.Exists(AbsolutePath) || Directory.Exists(AbsolutePath);
         public override string ToString() => AbsolutePath;
     }
 }
