@@ -1,8 +1,6 @@
 // The two binding libraries' examples: `example zbar FILE` and `example viewfinder`.
 using System;
-using System.IO;
 using System.Linq;
-using System.Text;
 using Android.Runtime;
 using Cydavia.BarcodeScannerLib.Core;
 using Net.Sourceforge.Zbar;
@@ -14,17 +12,9 @@ namespace Example
         /// <summary>Scans a binary PGM (P5, 8-bit) picture through the ZBar binding; prints type, data, quality per symbol.</summary>
         public static int Zbar(string file)
         {
-            byte[] bytes = File.ReadAllBytes(file);
-            int pos = 0;
-            string[] header = Enumerable.Range(0, 4).Select(_ => PgmToken(bytes, ref pos)).ToArray();
-            if (header[0] != "P5" || header[3] != "255")
-            {
-                Console.Error.WriteLine($"{file}: not a binary 8-bit PGM (P5)");
-                return 2;
-            }
-            int width = int.Parse(header[1]), height = int.Parse(header[2]);
+            var (width, height, gray) = Host.ReadPgm(file);
             var image = new Image(width, height, "Y800");
-            image.SetData(bytes.Skip(pos + 1).Take(width * height).ToArray());
+            image.SetData(gray);
             var scanner = new ImageScanner();
             int found = scanner.ScanImage(image);
             var symbols = scanner.Results.Iterator();
@@ -36,17 +26,6 @@ namespace Example
             }
             scanner.Destroy();
             return found > 0 ? 0 : 1;
-        }
-
-        /// <summary>The next header token of a PGM, skipping whitespace and # comments; pos ends on the byte after it.</summary>
-        private static string PgmToken(byte[] bytes, ref int pos)
-        {
-            while (char.IsWhiteSpace((char)bytes[pos]) || bytes[pos] == '#')
-                pos = bytes[pos] == '#' ? Array.IndexOf(bytes, (byte)'\n', pos) : pos + 1;
-            int start = pos;
-            while (!char.IsWhiteSpace((char)bytes[pos]))
-                pos++;
-            return Encoding.ASCII.GetString(bytes, start, pos - start);
         }
 
         /// <summary>Wraps a ViewFinderView made on the Java side, drives it as IViewFinder and prints its size and framing rect.</summary>
