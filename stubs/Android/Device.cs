@@ -3,7 +3,6 @@
 // dialogs, the camera and the broadcasts the system sends. The host (example/, tests/) reads
 // and sets this state; the app only sees it through the Android API stand-ins.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
