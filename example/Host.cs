@@ -16,7 +16,9 @@ namespace Example
 {
     public class Host
     {
-        private int _toasts, _dialogs, _activities, _scripts;
+        private int _toasts, _dialogs, _activities, _scripts, _events, _errors;
+        private bool _pushStarted;
+        private string _pushUser;
 
         public MainActivity Activity { get; private set; }
 
@@ -24,10 +26,12 @@ namespace Example
 
         public AndroidWebView WebView => Activity.Renderers.OfType<WebViewRenderer>().Select(r => r.Control).FirstOrDefault();
 
-        /// <summary>A fresh device, then MainActivity launched as the MainLauncher activity.</summary>
-        public static Host Start()
+        /// <summary>A fresh device with the meta-data given as NAME=VALUE, then MainActivity launched as the MainLauncher activity.</summary>
+        public static Host Start(params string[] metaData)
         {
             AndroidDevice.Reset();
+            foreach (var item in metaData)
+                AndroidDevice.MetaData.PutString(item.Split('=')[0], item.Substring(item.IndexOf('=') + 1));
             return Launch();
         }
 
@@ -52,6 +56,7 @@ namespace Example
             var arg = words.Length > 1 ? words[1] : null;
             switch (words.FirstOrDefault())
             {
+                case "network": AndroidDevice.Network[arg] = new Uri(words[2]).GetLeftPart(UriPartial.Authority); break;
                 case "retry": AndroidDevice.RunOnMain(() => ((IButtonController)Page.FindByName<Button>("RetryButton")).SendClicked()); break;
                 case "open": AndroidDevice.RunOnMain(() => WebView.FollowLink(arg)); break;
                 case "back": AndroidDevice.RunOnMain(() => Activity.OnBackPressed()); break;
@@ -63,6 +68,7 @@ namespace Example
                 case "pause": AndroidDevice.RunOnMain(() => Activity.PerformPause()); break;
                 case "resume": AndroidDevice.RunOnMain(() => Activity.PerformResume()); break;
                 case "pick": Pick(arg); break;
+                case "request": Request(words.Skip(1).ToArray()); break;
                 case "quit": AndroidDevice.RunOnMain(() => Activity.PerformDestroy()); break;
                 default: Console.WriteLine($"? {line}"); return;
             }
@@ -78,6 +84,14 @@ namespace Example
             var request = Activity.PendingResults.Keys.First();
             var data = new Intent { Data = Android.Net.Uri.FromFile(new Java.IO.File(file)) };
             AndroidDevice.RunOnMain(() => Activity.PerformActivityResult(request, Result.Ok, data));
+        }
+
+        /// <summary>The page asks for the resources (camera, microphone), and the app answers.</summary>
+        private void Request(string[] resources)
+        {
+            var request = new PermissionRequest(resources);
+            AndroidDevice.RunOnMain(() => WebView.WebChromeClient.OnPermissionRequest(request));
+            Console.WriteLine(request.Denied ? "page request denied" : "granted: " + string.Join(", ", request.Granted ?? new string[0]));
         }
 
         /// <summary>The page's callback for the files its input gets.</summary>
@@ -124,8 +138,18 @@ namespace Example
             foreach (var intent in AndroidDevice.StartedActivities.Skip(_activities))
                 output.WriteLine($"started: {intent}");
             foreach (var script in WebView?.Scripts.Skip(_scripts) ?? Enumerable.Empty<string>())
-                output.WriteLine($"script run: {script.Trim().Split('\n')[0]}");
+                output.WriteLine($"script run: {script.Trim()}");
+            foreach (var name in Microsoft.AppCenter.Analytics.Analytics.Events.Skip(_events))
+                output.WriteLine($"analytics: {name}");
+            var push = Com.OneSignal.OneSignal.Current;
+            if (push.Started && !_pushStarted)
+                output.WriteLine($"push: started, app id {push.AppId}");
+            if (push.ExternalUserId != null && push.ExternalUserId != _pushUser)
+                output.WriteLine($"push: user {push.ExternalUserId}");
+            foreach (var error in Microsoft.AppCenter.Crashes.Crashes.Errors.Skip(_errors))
+                output.WriteLine($"error reported: {error.GetType().Name}: {error.Message}");
             (_toasts, _dialogs, _activities, _scripts) = (AndroidDevice.Toasts.Count, AndroidDevice.Dialogs.Count, AndroidDevice.StartedActivities.Count, WebView?.Scripts.Count ?? 0);
+            (_events, _errors, _pushStarted, _pushUser) = (Microsoft.AppCenter.Analytics.Analytics.Events.Count, Microsoft.AppCenter.Crashes.Crashes.Errors.Count, push.Started, push.ExternalUserId);
             if (Activity.IsFinishing || Activity.IsDestroyed)
                 output.WriteLine("the app is closed");
         }

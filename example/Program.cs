@@ -6,7 +6,7 @@ if (args.Length > 0 && args[0] == "zbar")
 if (args.Length > 0 && args[0] == "viewfinder")
     return LibraryExamples.ViewFinder();
 
-var host = Host.Start();
+var host = Host.Start(args);
 host.Print(Console.Out);
 string line;
 while ((line = Console.ReadLine()) != null)

@@ -144,7 +144,7 @@ namespace Tests
             Assert.Equal("Downloading ...", XHUD.HUD.Message);
             var script = Assert.Single(host.WebView.Scripts);
             Assert.Contains("xhr.open('GET', 'blob:https://partner.example/0b1c', true);", script);
-            Assert.Matches(@"CSharp\.ConvertAndSaveBase64StringToFile\(base64data, '-login-\d\d-\d\d-\d{4}-\d\d-\d\d-\d\d\.txt', 'text/plain'\);", script);
+            Assert.Matches(@"CSharp\.ConvertAndSaveBase64StringToFile\(base64data, 'login-\d\d-\d\d-\d{4}-\d\d-\d\d-\d\d\.txt', 'text/plain'\);", script);
 
             host.Do("js ConvertAndSaveBase64StringToFile data:text/plain;base64,aGVsbG8= report.txt text/plain");
             var saved = Path.Combine(host.Activity.GetExternalFilesDir("Download").AbsolutePath, "report.txt");
@@ -293,9 +293,7 @@ namespace Tests
             var host = Host.Start();
             Assert.False(Com.OneSignal.OneSignal.Current.Started);
 
-            AndroidDevice.Reset();
-            AndroidDevice.MetaData.PutString("com.onesignal.ApiKey", "push-key");
-            host = Host.Launch();
+            host = Host.Start("com.onesignal.ApiKey=push-key");
             Assert.Equal("push-key", Com.OneSignal.OneSignal.Current.AppId);
 
             host.Do("notification");
@@ -313,9 +311,7 @@ namespace Tests
             host.Do("resume");
             Assert.Empty(Microsoft.AppCenter.Analytics.Analytics.Events);
 
-            AndroidDevice.Reset();
-            AndroidDevice.MetaData.PutString("com.appcenter.ApiKey", "analytics-key");
-            host = Host.Launch();
+            host = Host.Start("com.appcenter.ApiKey=analytics-key");
             host.Do("pause");
             host.Do("resume");
             host.Do("quit");
@@ -328,16 +324,14 @@ namespace Tests
         public void PageRequestsAreGrantedAndAPickedFileReachesThePage()
         {
             var host = StartWithPortal();
-            var request = new PermissionRequest(PermissionRequest.ResourceVideoCapture, PermissionRequest.ResourceAudioCapture);
-            host.WebView.WebChromeClient.OnPermissionRequest(request);
-            Assert.Equal(request.GetResources(), request.Granted);
-
             var output = new StringWriter();
             Console.SetOut(output);
+            host.Do($"request {PermissionRequest.ResourceVideoCapture} {PermissionRequest.ResourceAudioCapture}");
             host.Do("pick /tmp/photo.png");
             Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
             var chooser = AndroidDevice.StartedActivities.Last();
             Assert.Equal("chooser \"File Chooser\": android.intent.action.GET_CONTENT  image/*", chooser.ToString());
+            Assert.Contains("granted: android.webkit.resource.VIDEO_CAPTURE, android.webkit.resource.AUDIO_CAPTURE", output.ToString());
             Assert.Contains("page got: file:///tmp/photo.png", output.ToString());
         }
 

@@ -84,7 +84,7 @@ namespace Xamarin.Infrastructure.Services.Download
             {
                 // With one segment, only that segment is used; Segments keeps trailing slashes,
                 // which the Replace below strips.
-                additionalNamePrefix = parsedUri.Segments.Length >= 2 ? (parsedUri.Segments[parsedUri.Segments.Length - 2] + "-" + parsedUri.Segments[parsedUri.Segments.Length - 1]).Trim() : parsedUri.Segments.LastOrDefault();
+                additionalNamePrefix = parsedUri.Segments.Length > 2 ? (parsedUri.Segments[parsedUri.Segments.Length - 2] + "-" + parsedUri.Segments[parsedUri.Segments.Length - 1]).Trim() : parsedUri.Segments.LastOrDefault();
             }
 
             if (!string.IsNullOrEmpty(additionalNamePrefix))
