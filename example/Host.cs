@@ -30,8 +30,8 @@ namespace Example
         public static Host Start(params string[] metaData)
         {
             AndroidDevice.Reset();
-            foreach (var item in metaData)
-                AndroidDevice.MetaData.PutString(item.Split('=')[0], item.Substring(item.IndexOf('=') + 1));
+            foreach (var pair in metaData.Select(item => item.Split('=', 2)))
+                AndroidDevice.MetaData.PutString(pair[0], pair[^1]);
             return Launch();
         }
 
