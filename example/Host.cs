@@ -75,21 +75,21 @@ namespace Example
             AndroidDevice.WaitIdle();
         }
 
-        /// <summary>The page's file input opens the chooser, and the user picks the file.</summary>
+        /// <summary>The page's file input opens the chooser, and the user picks the file, or cancels when there is none.</summary>
         private void Pick(string file)
         {
             var callback = new PickedFiles();
             AndroidDevice.RunOnMain(() => WebView.WebChromeClient.OnShowFileChooser(WebView, callback, new FileInput()));
             AndroidDevice.WaitIdle();
             var request = Activity.PendingResults.Keys.First();
-            var data = new Intent { Data = Android.Net.Uri.FromFile(new Java.IO.File(file)) };
-            AndroidDevice.RunOnMain(() => Activity.PerformActivityResult(request, Result.Ok, data));
+            var data = file == null ? null : new Intent { Data = Android.Net.Uri.FromFile(new Java.IO.File(file)) };
+            AndroidDevice.RunOnMain(() => Activity.PerformActivityResult(request, file == null ? Result.Canceled : Result.Ok, data));
         }
 
-        /// <summary>The page asks for the resources (camera, microphone), and the app answers.</summary>
+        /// <summary>The page at the web view's URL asks for the resources (camera, microphone), and the app answers.</summary>
         private void Request(string[] resources)
         {
-            var request = new PermissionRequest(resources);
+            var request = new PermissionRequest(Android.Net.Uri.Parse(new Uri(WebView.Url).GetLeftPart(UriPartial.Authority) + "/"), resources);
             AndroidDevice.RunOnMain(() => WebView.WebChromeClient.OnPermissionRequest(request));
             Console.WriteLine(request.Denied ? "page request denied" : "granted: " + string.Join(", ", request.Granted ?? new string[0]));
         }

@@ -30,6 +30,10 @@ namespace Tests
         private const string LaunchUrl = "https://partner.example/login";
         private readonly PageServer _server = new PageServer();
 
+        // The test thread and the app's blocking calls (e.g. the PDF request) hold pool threads; on a
+        // machine with few cores the pool would then start the app's background work late.
+        static AppTests() => System.Threading.ThreadPool.SetMinThreads(16, 16);
+
         public void Dispose() => _server.Dispose();
 
         /// <summary>The launch URL's origin served by the test's server.</summary>
@@ -64,6 +68,8 @@ namespace Tests
             Assert.Equal("AllowAllWebChromeClient", host.WebView.WebChromeClient.GetType().Name);
             Assert.Equal(new[] { LaunchUrl }, host.WebView.RequestedUrls);
             Assert.Equal("error \"net::ERR_NAME_NOT_RESOLVED\"", host.Layer);
+            // A fifth of the 1080-pixel width at density 3, in device-independent units.
+            Assert.Equal(72, host.Page.FindByName<Image>("LoadingImage").HeightRequest);
             Assert.True(host.Activity.Window.Flags.HasFlag(WindowManagerFlags.KeepScreenOn));
             Assert.Equal("#FFFFFFFF", host.Activity.Window.StatusBarColor.ToString());
             Assert.Contains(AndroidDevice.PermissionRequests, r => r.RequestCode == 105 && r.Permissions.Contains(Android.Manifest.Permission.AccessFineLocation));
@@ -85,8 +91,10 @@ namespace Tests
 
             CookieNavigatedEventArgs navigated = null;
             ((CookieWebView)host.Activity.Renderers[0].Element).Navigated += (sender, args) => navigated = args;
+            CookieManager.Instance.SetCookie(LaunchUrl, "lang=de");
             host.Do("open https://partner.example/login");
             Assert.Equal("abc", navigated.Cookies["session"].Value);
+            Assert.Equal("de", navigated.Cookies["lang"].Value);
 
             // A CACHE_MISS error is not a load error.
             AndroidDevice.RunOnMain(() => host.WebView.WebViewClient.OnReceivedError(host.WebView, null, new WebResourceError("net::ERR_CACHE_MISS")));
@@ -168,6 +176,7 @@ namespace Tests
             host.Do("js ConvertAndSaveBase64StringToFile aGVsbG8= ../escaped.txt text/plain");
             Assert.False(File.Exists(Path.Combine(host.Activity.GetExternalFilesDir(null).AbsolutePath, "escaped.txt")));
             Assert.Equal(started, AndroidDevice.StartedActivities.Count);
+            Assert.Equal("Error downloading file.", AndroidDevice.Toasts.Last());
 
             AndroidDevice.PermissionStates.Clear();
             AndroidDevice.PermissionAnswers[Android.Manifest.Permission.WriteExternalStorage] = false;
@@ -260,6 +269,10 @@ namespace Tests
             Assert.Contains("document.getElementById('go')", script);
             Assert.Null(XHUD.HUD.Message);
             Assert.Equal(1920, ZXing.Mobile.MobileBarcodeScanner.LastResolution.Width);
+            // The match closest to the display height is taken, not the last match.
+            AndroidDevice.CameraResolutions.Reverse();
+            host.Do(request);
+            Assert.Equal(1920, ZXing.Mobile.MobileBarcodeScanner.LastResolution.Width);
 
             AndroidDevice.CameraPicture = Barcode(ZXing.BarcodeFormat.QR_CODE, "DEAL-2024-XYZ");
             host.Do(request);
@@ -327,12 +340,17 @@ namespace Tests
             var output = new StringWriter();
             Console.SetOut(output);
             host.Do($"request {PermissionRequest.ResourceVideoCapture} {PermissionRequest.ResourceAudioCapture}");
+            host.Do("pick");
             host.Do("pick /tmp/photo.png");
+            host.Do("open " + _server.Add("/page", "<html>page</html>"));
+            host.Do($"request {PermissionRequest.ResourceVideoCapture}");
             Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
             var chooser = AndroidDevice.StartedActivities.Last();
             Assert.Equal("chooser \"File Chooser\": android.intent.action.GET_CONTENT  image/*", chooser.ToString());
             Assert.Contains("granted: android.webkit.resource.VIDEO_CAPTURE, android.webkit.resource.AUDIO_CAPTURE", output.ToString());
+            Assert.Contains("page got: nothing", output.ToString());
             Assert.Contains("page got: file:///tmp/photo.png", output.ToString());
+            Assert.EndsWith("page request denied" + Environment.NewLine, output.ToString());
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 using Android.App;
 using Android.Content;
 using Android.Webkit;
+using Xamarin.Forms;
 using Xamarin.Infrastructure.Services.Platform;
+using Xamarin.Infrastructure.Widgets.CookieWebView;
 
 namespace Xamarin.Infrastructure.WebViewApp.Android
 {
@@ -10,6 +12,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
         #region Fields
 
         private readonly MainActivityBase _mainActivity;
+        private readonly CookieWebView _cookieWebView;
         private const int FileChooser = 1;
         private IValueCallback _message;
 
@@ -17,9 +20,10 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
 
         #region Constructor
 
-        public AllowAllWebChromeClient(IPlatformService platformService)
+        public AllowAllWebChromeClient(IPlatformService platformService, CookieWebView cookieWebView)
         {
             _mainActivity = (MainActivityBase)platformService.GetMainViewController();
+            _cookieWebView = cookieWebView;
         }
 
         #endregion
@@ -29,7 +33,14 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
 
         public override void OnPermissionRequest(PermissionRequest request)
         {
-            // Grant permissions for cam
+            // Grant permissions for cam, only to pages from the origin of the web view's own source
+            var sourceUrl = (_cookieWebView?.Source as UrlWebViewSource)?.Url;
+            if (string.IsNullOrEmpty(sourceUrl) || request.Origin == null ||
+                new System.Uri(sourceUrl).GetLeftPart(System.UriPartial.Authority) != new System.Uri(request.Origin.ToString()).GetLeftPart(System.UriPartial.Authority))
+            {
+                request.Deny();
+                return;
+            }
             var requestedResources = request.GetResources();
             request.Grant(requestedResources);
         }
@@ -51,7 +62,9 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
 
         private void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
-            if (data != null && requestCode == FileChooser)
+            // A cancelled chooser has no data; the page is still answered (with null) so its input
+            // is released.
+            if (requestCode == FileChooser)
             {
                 if (null != _message)
                 {

@@ -111,12 +111,12 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
             {
                 if (blob != null)
                 {
-                    string[] parts = blob.Split('&');
+                    string[] parts = blob.Split(';');
                     foreach (string part in parts)
                     {
                         try
                         {
-                            string[] values = part.Split('=');
+                            string[] values = part.Trim().Split('=');
                             if (values[0].Contains(":", StringComparison.OrdinalIgnoreCase))
                             {
                                 values[0] = values[0].Substring(0, values[0].IndexOf(":", StringComparison.Ordinal));

@@ -27,6 +27,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
         private readonly IDownloadService _downloadService;
         private readonly ILoadingIndicator _loadingIndicator;
         private const string JavascriptInterfaceName = "CSharp";
+        private EventHandler<string> _navigateTo;
         #endregion
 
         #region Constructors
@@ -49,15 +50,17 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
             if (e.OldElement != null)
             {
                 Control.RemoveJavascriptInterface(JavascriptInterfaceName);
+                Control.Download -= Control_Download;
+                ((CookieWebView)e.OldElement).NavigateTo -= _navigateTo;
             }
 
-            if (e.OldElement == null)
+            if (e.NewElement != null)
             {
                 Control.SetWebViewClient(new CookieWebViewClient(CookieWebView));
-                Control.SetWebChromeClient(new AllowAllWebChromeClient(_platformService));
+                Control.SetWebChromeClient(new AllowAllWebChromeClient(_platformService, CookieWebView));
                 Control.AddJavascriptInterface(new JavascriptInterface(), JavascriptInterfaceName);
 
-                CookieWebView.NavigateTo += (sender, url) =>
+                CookieWebView.NavigateTo += _navigateTo = (sender, url) =>
                 {
                     using (var handler = new Handler(Looper.MainLooper))
                     {
@@ -157,6 +160,10 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
             if (Control != null)
             {
                 Control.Download -= Control_Download;
+            }
+            if (CookieWebView != null)
+            {
+                CookieWebView.NavigateTo -= _navigateTo;
             }
             base.Dispose(disposing);
         }

@@ -60,6 +60,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
                             _downloadService.OpenFileFromStorage(file, mimeType);
                         }
                     }
+                    cursor?.Close();
                 }
                 _loadingIndicator.HideLoader();
             }

@@ -160,14 +160,20 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
                 _loadingIndicator.ShowLoader("Loading ...");
                 var request = JObject.Parse(messageBody);
                 if (!request.HasValues)
+                {
+                    _loadingIndicator.HideLoader();
                     return;
+                }
                 var inputId = request["inputId"]?.ToString();
                 var preferFrontCamera = false;
                 bool.TryParse(request["preferFrontCamera"]?.ToString(), out preferFrontCamera);
                 var searchButtonId = request["buttonId"]?.ToString();
                 var dealButtonId = request["dealButtonId"]?.ToString();
                 if (string.IsNullOrEmpty(inputId))
+                {
+                    _loadingIndicator.HideLoader();
                     return;
+                }
                 using (var handler = new Handler(Looper.MainLooper))
                 {
                     handler.Post(() =>
@@ -270,14 +276,14 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
                 if (Math.Abs(r.Height - targetHeight) < minDiff)
                 {
                     minDiff = Math.Abs(r.Height - targetHeight);
+                    result = r;
                 }
-                result = r;
             }
 
             if (result == null)
             {
-                var resolution = availableResolutions.OrderBy(s => Math.Abs(DeviceDisplay.MainDisplayInfo.Height /
-                                                                            DeviceDisplay.MainDisplayInfo.Width))
+                var resolution = availableResolutions.OrderBy(s => Math.Abs(((double)s.Width / (double)s.Height) -
+                                                                            targetRatio))
                     .FirstOrDefault();
 
                 if (resolution != null)

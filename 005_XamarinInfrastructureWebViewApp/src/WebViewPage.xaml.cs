@@ -35,12 +35,14 @@ namespace Xamarin.Infrastructure.WebViewApp
 
             Appearing += (sender, args) =>
             {
-                var height = DeviceDisplay.MainDisplayInfo.Height;
-                var width = DeviceDisplay.MainDisplayInfo.Width;
+                // The display size is in pixels; dividing by the density gives device-independent
+                // units, the unit of the size requests.
+                var height = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
+                var width = DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density;
                 if (DeviceDisplay.MainDisplayInfo.Orientation == DisplayOrientation.Landscape)
                 {
-                    // Both images are square at a fifth of the shorter side, e.g. 1080 wide in
-                    // portrait gives 216 per side.
+                    // Both images are square at a fifth of the shorter side, e.g. 1080 pixels wide
+                    // in portrait at density 3 gives 72 per side.
                     LoadingImage.HeightRequest = LoadingImage.WidthRequest = height / 5;
                     ErrorImage.HeightRequest = ErrorImage.WidthRequest = height / 5;
                 }
@@ -105,13 +107,13 @@ namespace Xamarin.Infrastructure.WebViewApp
             });
         }
 
-        private void ExecuteJavascript(string javascript)
+        private async void ExecuteJavascript(string javascript)
         {
             try
             {
-                // The script must run on the main thread; the task is not awaited, so the catch
-                // only sees errors thrown while queuing it.
-                Device.InvokeOnMainThreadAsync(async () => await WebView.EvaluateJavaScriptAsync(javascript));
+                // The script must run on the main thread; the task is awaited, so the catch also
+                // sees errors from running it.
+                await Device.InvokeOnMainThreadAsync(async () => await WebView.EvaluateJavaScriptAsync(javascript));
             }
             catch (Exception e)
             {

@@ -382,6 +382,7 @@ namespace Android.App
             public int GetColumnIndex(string columnName) => _columns.IndexOf(columnName);
             public string GetString(int columnIndex) => _row[_columns[columnIndex]];
             public int GetInt(int columnIndex) => int.Parse(GetString(columnIndex));
+            public void Close() => _row.Clear();
         }
     }
 }
@@ -394,5 +395,6 @@ namespace Android.Database
         int GetColumnIndex(string columnName);
         int GetInt(int columnIndex);
         string GetString(int columnIndex);
+        void Close();
     }
 }

@@ -42,6 +42,7 @@ namespace Stubs
         public static List<(int Width, int Height)> CameraResolutions { get; private set; }
         public static int DisplayWidth { get; set; }
         public static int DisplayHeight { get; set; }
+        public static double DisplayDensity { get; set; }
         public static List<Exception> Crashes { get; private set; }
         /// <summary>The device's network: an origin such as https://partner.example served at another origin.</summary>
         public static Dictionary<string, string> Network { get; private set; }
@@ -51,9 +52,10 @@ namespace Stubs
         /// <summary>Lays out a new device: empty folders, the app's manifest read again, no answers given.</summary>
         public static void Reset()
         {
-            // The app that ran on the old device ends with it.
+            // The app that ran on the old device ends with it, and so does the work it left running.
             if (CurrentActivity is { IsDestroyed: false } running)
                 RunOnMain(running.PerformDestroy);
+            WaitIdle();
             Folder = Path.Combine(Path.GetTempPath(), "android-device-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Toasts = new List<string>();
@@ -69,6 +71,7 @@ namespace Stubs
             CameraResolutions = new List<(int, int)> { (640, 480), (1280, 720), (1920, 1080) };
             DisplayWidth = 1080;
             DisplayHeight = 1920;
+            DisplayDensity = 3;
             Crashes = new List<Exception>();
             Network = new Dictionary<string, string>();
             CurrentActivity = null;

@@ -250,7 +250,14 @@ namespace Android.Webkit
 
         private readonly string[] _resources;
 
-        public PermissionRequest(params string[] resources) => _resources = resources;
+        public PermissionRequest(Android.Net.Uri origin, params string[] resources)
+        {
+            Origin = origin;
+            _resources = resources;
+        }
+
+        /// <summary>The origin of the page that asks.</summary>
+        public Android.Net.Uri Origin { get; }
 
         public string[] Granted { get; private set; }
         public bool Denied { get; private set; }

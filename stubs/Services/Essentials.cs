@@ -120,21 +120,24 @@ namespace Xamarin.Essentials
 
     public readonly struct DisplayInfo
     {
-        public DisplayInfo(double width, double height, DisplayOrientation orientation)
+        public DisplayInfo(double width, double height, double density, DisplayOrientation orientation)
         {
             Width = width;
             Height = height;
+            Density = density;
             Orientation = orientation;
         }
 
         public double Width { get; }
         public double Height { get; }
+        /// <summary>Pixels per device-independent unit.</summary>
+        public double Density { get; }
         public DisplayOrientation Orientation { get; }
     }
 
     public static class DeviceDisplay
     {
-        public static DisplayInfo MainDisplayInfo => new DisplayInfo(AndroidDevice.DisplayWidth, AndroidDevice.DisplayHeight,
+        public static DisplayInfo MainDisplayInfo => new DisplayInfo(AndroidDevice.DisplayWidth, AndroidDevice.DisplayHeight, AndroidDevice.DisplayDensity,
             AndroidDevice.DisplayWidth > AndroidDevice.DisplayHeight ? DisplayOrientation.Landscape : DisplayOrientation.Portrait);
     }
 

@@ -146,6 +146,10 @@ namespace Xamarin.Infrastructure.WebViewApp.Android.Services
                 {
                     OpenFileFromStorage(status.Item2, mimeType);
                 }
+                else
+                {
+                    DisplayErrorNotification("Error downloading file.");
+                }
             }
             catch (Exception exc)
             {
@@ -171,7 +175,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android.Services
                 request.Method = "GET";
                 request.AllowAutoRedirect = true;
 
-                var response = request.GetResponse() as HttpWebResponse;
+                using var response = request.GetResponse() as HttpWebResponse;
 
                 if (response == null || response.StatusCode != HttpStatusCode.OK || string.IsNullOrEmpty(response.ResponseUri.AbsoluteUri))
                 {
