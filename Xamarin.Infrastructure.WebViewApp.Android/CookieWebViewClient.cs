@@ -8,6 +8,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Infrastructure.Services.Download;
 using Xamarin.Infrastructure.Services.Loading;
+using Xamarin.Infrastructure.Services.Texts;
 using Xamarin.Infrastructure.Widgets.CookieWebView;
 
 namespace Xamarin.Infrastructure.WebViewApp.Android
@@ -63,7 +64,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
             else if (_downloadService.IsDownloadPdfFileRequest(url))
             {
                 // Show Loading Indicator if we can
-                _loadingIndicator.ShowLoader("Downloading ...");
+                _loadingIndicator.ShowLoader(LoaderTexts.Downloading);
                 Task.Run(() => _downloadService.SaveAndOpenPdfFile(url));
             }
             else

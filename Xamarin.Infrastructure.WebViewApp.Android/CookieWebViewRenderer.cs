@@ -12,6 +12,7 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Infrastructure.Services.Download;
 using Xamarin.Infrastructure.Services.Loading;
 using Xamarin.Infrastructure.Services.Platform;
+using Xamarin.Infrastructure.Services.Texts;
 using Xamarin.Infrastructure.Widgets.CookieWebView;
 using Environment = System.Environment;
 
@@ -96,7 +97,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
         private void Control_Download(object sender, DownloadEventArgs e)
         {
             // Show Loading Indicator if we can
-            _loadingIndicator.ShowLoader("Downloading ...");
+            _loadingIndicator.ShowLoader(LoaderTexts.Downloading);
 
             if (!string.IsNullOrEmpty(e.Url) && e.Url.StartsWith("blob", StringComparison.OrdinalIgnoreCase))
             {
@@ -119,7 +120,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
                         catch (Exception)
                         {
                             _loadingIndicator.HideLoader();
-                            _platformService.ShowToastNotification("Error downloading file.", false);
+                            _platformService.ShowToastNotification(DownloadTexts.FileDownloadErrorMessage, false);
                         }
                     });
 
@@ -137,7 +138,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
                     catch (Exception ex)
                     {
                         _loadingIndicator.HideLoader();
-                        _platformService.ShowToastNotification("Error downloading file.", false);
+                        _platformService.ShowToastNotification(DownloadTexts.FileDownloadErrorMessage, false);
                         Crashes.TrackError(ex);
                     }
                 });

@@ -9,6 +9,7 @@ using Xamarin.Forms;
 using Xamarin.Infrastructure.Services.Download;
 using Xamarin.Infrastructure.Services.Loading;
 using Xamarin.Infrastructure.Services.Platform;
+using Xamarin.Infrastructure.Services.Texts;
 
 namespace Xamarin.Infrastructure.WebViewApp.Android
 {
@@ -44,7 +45,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
                     !_downloadService.FileDownloadRequestIds.Contains(fileDownloadRequestId.Value))
                     return;
 
-                var manager = (DownloadManager)global::Android.App.Application.Context.GetSystemService("download");
+                var manager = (DownloadManager)global::Android.App.Application.Context.GetSystemService(Context.DownloadService);
                 using (var query = new DownloadManager.Query())
                 {
                     query.SetFilterById(fileDownloadRequestId.Value);
@@ -66,7 +67,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
             }
 			catch (Exception ex)
 			{
-                _platformService.ShowToastNotification("Error downloading file.", false);
+                _platformService.ShowToastNotification(DownloadTexts.FileDownloadErrorMessage, false);
                 Crashes.TrackError(ex);
                 _loadingIndicator.HideLoader();
             }

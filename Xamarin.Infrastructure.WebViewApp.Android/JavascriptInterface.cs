@@ -16,6 +16,7 @@ using Xamarin.Infrastructure.Services.Credentials;
 using Xamarin.Infrastructure.Services.Download;
 using Xamarin.Infrastructure.Services.Loading;
 using Xamarin.Infrastructure.Services.Platform;
+using Xamarin.Infrastructure.Services.Texts;
 using ZXing;
 using ZXing.Mobile;
 using ZXing.Net.Mobile.Core;
@@ -64,7 +65,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
         {
             try
             {
-                _platformService.ShowToastNotification("Error downloading file.", false);
+                _platformService.ShowToastNotification(DownloadTexts.FileDownloadErrorMessage, false);
             }
             catch (Exception ex)
             {
@@ -157,7 +158,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
         {
             try
             {
-                _loadingIndicator.ShowLoader("Loading ...");
+                _loadingIndicator.ShowLoader(LoaderTexts.Loading);
                 var request = JObject.Parse(messageBody);
                 if (!request.HasValues)
                 {
@@ -195,7 +196,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
             if (mainActivity.PackageManager != null && !mainActivity.PackageManager.HasSystemFeature(PackageManager.FeatureCameraAny))
             {
                 _loadingIndicator.HideLoader();
-                _platformService.ShowToastNotification("No camera found. Bar code scanning not available.", false);
+                _platformService.ShowToastNotification(BarcodeScannerTexts.CameraUnsupportedMessage, false);
                 return;
             }
             var cameraPermissionStatus = await _barcodeScannerService.CheckCameraPermissionStatus();
@@ -208,10 +209,10 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
             }
             //Create our Scanner
             var scanner = new MobileBarcodeScanner();
-            scanner.CancelButtonText = "Close scanner";
+            scanner.CancelButtonText = BarcodeScannerTexts.CancelButtonText;
             scanner.BottomText = string.Empty;
             scanner.TopText = string.Empty;
-            scanner.CameraUnsupportedMessage = "No camera found. Bar code scanning not available.";
+            scanner.CameraUnsupportedMessage = BarcodeScannerTexts.CameraUnsupportedMessage;
             scanner.ScannerLoaded = () =>
             {
                 _loadingIndicator.HideLoader();

@@ -16,7 +16,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android {
                 // DataDir exists only from API 24 (N); older versions read the same path from
                 // ApplicationInfo. Either null yields an empty path and the method returns without
                 // deleting.
-                var appDataDir = (int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.N
+                var appDataDir = Build.VERSION.SdkInt >= BuildVersionCodes.N
                     ? ApplicationContext?.DataDir?.AbsolutePath
                     : ApplicationContext?.ApplicationInfo?.DataDir;
 

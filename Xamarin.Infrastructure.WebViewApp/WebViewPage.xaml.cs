@@ -7,6 +7,7 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Infrastructure.Services.Credentials;
 using Xamarin.Infrastructure.Services.Platform;
+using Xamarin.Infrastructure.Services.Texts;
 
 namespace Xamarin.Infrastructure.WebViewApp
 {
@@ -96,12 +97,12 @@ namespace Xamarin.Infrastructure.WebViewApp
 
         private void SubscribeToMessages()
         {
-            MessagingCenter.Subscribe<LoginCredentialsService, string>(this, "Return credentials", (sender, credentialsJsCall) =>
+            MessagingCenter.Subscribe<LoginCredentialsService, string>(this, MessagingCenterMessages.SetCredentialsMessageName, (sender, credentialsJsCall) =>
             {
                 ExecuteJavascript(credentialsJsCall);
             });
 
-            MessagingCenter.Subscribe<BarcodeScannerService, string>(this, "Set barcode value", (sender, setBarcodeJsCall) =>
+            MessagingCenter.Subscribe<BarcodeScannerService, string>(this, MessagingCenterMessages.SetBarcodeValueMessageName, (sender, setBarcodeJsCall) =>
             {
                 ExecuteJavascript(setBarcodeJsCall);
             });

@@ -98,7 +98,7 @@ namespace Xamarin.UTerm.Prototype.Droid
             {
                 // API 23 and up can draw dark status bar icons, so white works there; older
                 // versions fall back to black.
-                var statusBarColor = (int)Build.VERSION.SdkInt >= 23 ? Color.White : Color.Black;
+                var statusBarColor = Build.VERSION.SdkInt >= BuildVersionCodes.M ? Color.White : Color.Black;
                 if (Platform.CurrentActivity.Window != null)
                 {
                     Platform.CurrentActivity.Window.SetStatusBarColor(statusBarColor.ToAndroid());
@@ -108,7 +108,7 @@ namespace Xamarin.UTerm.Prototype.Droid
             {
             }
 
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 // 105 is the request code passed back to OnRequestPermissionsResult.
                 ActivityCompat.RequestPermissions(this, new[] { Manifest.Permission.AccessCoarseLocation, Manifest.Permission.AccessFineLocation }, 105);

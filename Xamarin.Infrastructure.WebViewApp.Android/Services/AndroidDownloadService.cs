@@ -17,6 +17,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android.Services
     using Xamarin.Infrastructure.Services.Download;	
     using Xamarin.Infrastructure.Services.Loading;
     using Xamarin.Infrastructure.Services.Platform;
+    using Xamarin.Infrastructure.Services.Texts;
     using static Xamarin.Forms.DependencyService;
 
     /// <summary>
@@ -102,7 +103,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android.Services
                 var uri = GetFileUri(intent, _mainActivity, filePath);
                 if (uri == null)
                 {
-                    DisplayErrorNotification("File could not be opened.");
+                    DisplayErrorNotification(DownloadTexts.FileOpenErrorMessage);
                     return false;
                 }
                 intent.SetDataAndType(uri, mimeType);
@@ -117,7 +118,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android.Services
             }
             catch (Exception exc)
             {
-                DisplayErrorNotification("File could not be opened.");
+                DisplayErrorNotification(DownloadTexts.FileOpenErrorMessage);
                 Crashes.TrackError(exc);
             }
 
@@ -148,12 +149,12 @@ namespace Xamarin.Infrastructure.WebViewApp.Android.Services
                 }
                 else
                 {
-                    DisplayErrorNotification("Error downloading file.");
+                    DisplayErrorNotification(DownloadTexts.FileDownloadErrorMessage);
                 }
             }
             catch (Exception exc)
             {
-                DisplayErrorNotification("Error downloading file.");
+                DisplayErrorNotification(DownloadTexts.FileDownloadErrorMessage);
                 Crashes.TrackError(exc);
             }
         }
@@ -179,7 +180,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android.Services
 
                 if (response == null || response.StatusCode != HttpStatusCode.OK || string.IsNullOrEmpty(response.ResponseUri.AbsoluteUri))
                 {
-                    DisplayErrorNotification("Error downloading file.");
+                    DisplayErrorNotification(DownloadTexts.FileDownloadErrorMessage);
                     return;
                 }
 
@@ -203,10 +204,10 @@ namespace Xamarin.Infrastructure.WebViewApp.Android.Services
                         downloadRequest.SetDestinationInExternalPublicDir(global::Android.OS.Environment.DirectoryDownloads, Path.GetFileName(fileUri?.LastPathSegment));
                     }
 
-                    var downloadManager = (DownloadManager)_mainActivity.GetSystemService("download");
+                    var downloadManager = (DownloadManager)_mainActivity.GetSystemService(Context.DownloadService);
                     if (downloadManager == null)
                     {
-                        DisplayErrorNotification("Error downloading file.");
+                        DisplayErrorNotification(DownloadTexts.FileDownloadErrorMessage);
                         return;
                     }
 
@@ -218,7 +219,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android.Services
             }
             catch (Exception exc)
             {
-                DisplayErrorNotification("Error downloading file.");
+                DisplayErrorNotification(DownloadTexts.FileDownloadErrorMessage);
                 Crashes.TrackError(exc);
             }
         }

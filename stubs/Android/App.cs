@@ -18,6 +18,8 @@ namespace Android.Content
 {
     public class Context : Java.Lang.Object
     {
+        public const string DownloadService = "download";
+
         public virtual Context ApplicationContext => Android.App.Application.Context;
         public virtual Context BaseContext => this;
         public virtual string PackageName => AndroidDevice.PackageName;
@@ -32,7 +34,7 @@ namespace Android.Content
                 : AndroidDevice.Dir("sdcard", "Android", "data", PackageName, "files", type));
 
         public virtual Java.Lang.Object GetSystemService(string name) =>
-            name == "download" ? Android.App.DownloadManager.Instance : null;
+            name == DownloadService ? Android.App.DownloadManager.Instance : null;
 
         public virtual void StartActivity(Intent intent) => AndroidDevice.StartedActivities.Add(intent);
 
