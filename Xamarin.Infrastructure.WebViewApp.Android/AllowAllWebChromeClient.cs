@@ -14,7 +14,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
         private readonly MainActivityBase _mainActivity;
         private readonly CookieWebView _cookieWebView;
         private const int FileChooser = 1;
-        private IValueCallback _message;
+        private IValueCallback _filePathCallback;
 
         #endregion
 
@@ -41,14 +41,13 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
                 request.Deny();
                 return;
             }
-            var requestedResources = request.GetResources();
-            request.Grant(requestedResources);
+            request.Grant(request.GetResources());
         }
 
         public override bool OnShowFileChooser(global::Android.Webkit.WebView webView, IValueCallback filePathCallback,
             FileChooserParams fileChooserParams)
         {
-            _message = filePathCallback;
+            _filePathCallback = filePathCallback;
             var intent = fileChooserParams.CreateIntent();
             if (intent == null)
             {
@@ -66,21 +65,17 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
             // is released.
             if (requestCode == FileChooser)
             {
-                if (null != _message)
+                if (null != _filePathCallback)
                 {
                     var result = FileChooserParams.ParseResult((int)resultCode, data);
-                    _message.OnReceiveValue(result);
-                    _message = null;
+                    _filePathCallback.OnReceiveValue(result);
+                    _filePathCallback = null;
                 }
             }
         }
 
         public override bool OnConsoleMessage(ConsoleMessage consoleMessage)
         {
-            var sourceId = consoleMessage.SourceId();
-            var message = consoleMessage.Message();
-            var messageLevel = consoleMessage.InvokeMessageLevel();
-
             return base.OnConsoleMessage(consoleMessage);
         }
         #endregion

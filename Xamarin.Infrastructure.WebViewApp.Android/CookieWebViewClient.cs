@@ -104,15 +104,15 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
 		{
             Console.WriteLine($"=== OnPageFinished: {url} ===");
             // Attempt to get content cookies
-            string blob = CookieManager.Instance?.GetCookie(url);
+            string cookieString = CookieManager.Instance?.GetCookie(url);
 
             var cookies = new CookieCollection();
 
             try
             {
-                if (blob != null)
+                if (cookieString != null)
                 {
-                    string[] parts = blob.Split(';');
+                    string[] parts = cookieString.Split(';');
                     foreach (string part in parts)
                     {
                         try

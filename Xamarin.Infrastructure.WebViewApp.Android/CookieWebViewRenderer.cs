@@ -113,8 +113,8 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
                                 mimetype = _downloadService.DefaultMimeType;
                             var view = sender as global::Android.Webkit.WebView;
                             var fileName = URLUtil.GuessFileName(e.Url, e.ContentDisposition, mimetype);
-                            var originalUrl = _downloadService.GetFileName(view?.OriginalUrl, fileName, mimetype);
-                            var javaScript = _downloadService.GetBlobDownloadJavascriptString(e.Url, originalUrl, mimetype);
+                            var downloadFileName = _downloadService.GetFileName(view?.OriginalUrl, fileName, mimetype);
+                            var javaScript = _downloadService.GetBlobDownloadJavascriptString(e.Url, downloadFileName, mimetype);
                             Control.LoadUrl(javaScript);
                         }
                         catch (Exception)

@@ -166,8 +166,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
                     return;
                 }
                 var inputId = request["inputId"]?.ToString();
-                var preferFrontCamera = false;
-                bool.TryParse(request["preferFrontCamera"]?.ToString(), out preferFrontCamera);
+                bool.TryParse(request["preferFrontCamera"]?.ToString(), out var preferFrontCamera);
                 var searchButtonId = request["buttonId"]?.ToString();
                 var dealButtonId = request["dealButtonId"]?.ToString();
                 if (string.IsNullOrEmpty(inputId))
@@ -238,8 +237,8 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
             if (string.IsNullOrEmpty(result?.Text))
                 return;
             var barcodeValue = result.Text;
-            var inputIsUterm = UtermHelpers.IsVoucherFormat(barcodeValue);
-            if (inputIsUterm)
+            var isVoucher = UtermHelpers.IsVoucherFormat(barcodeValue);
+            if (isVoucher)
             {
                 // Triggering button that executes deal search
                 searchButtonId = dealButtonId;
@@ -269,7 +268,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
             var matchingResolutions = availableResolutions
                 .Where(r =>
                 {
-                    return Math.Abs(((double)r.Width / (double)r.Height) - targetRatio) < aspectTolerance;
+                    return Math.Abs(((double)r.Width / r.Height) - targetRatio) < aspectTolerance;
                 });
 
             foreach (var r in matchingResolutions)
@@ -283,7 +282,7 @@ namespace Xamarin.Infrastructure.WebViewApp.Android
 
             if (result == null)
             {
-                var resolution = availableResolutions.OrderBy(s => Math.Abs(((double)s.Width / (double)s.Height) -
+                var resolution = availableResolutions.OrderBy(s => Math.Abs(((double)s.Width / s.Height) -
                                                                             targetRatio))
                     .FirstOrDefault();
 

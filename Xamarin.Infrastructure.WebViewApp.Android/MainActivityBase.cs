@@ -9,9 +9,9 @@ using Xamarin.Forms.Platform.Android;
 
 namespace Xamarin.Infrastructure.WebViewApp.Android {
     public abstract class MainActivityBase : FormsAppCompatActivity {
-        Action<int, Result, Intent> _resultCallbackValue;
+        Action<int, Result, Intent> _resultCallback;
 
-        protected void DeleteAndRecreateDirectory() {
+        protected void DeleteServiceWorkerDirectories() {
             try {
                 // DataDir exists only from API 24 (N); older versions read the same path from
                 // ApplicationInfo. Either null yields an empty path and the method returns without
@@ -45,16 +45,16 @@ namespace Xamarin.Infrastructure.WebViewApp.Android {
 
         public void StartActivity(Intent intent, int requestCode, Action<int, Result, Intent> resultCallback) {
             // Only one callback is held; a second call before a result overwrites the first.
-            _resultCallbackValue = resultCallback;
+            _resultCallback = resultCallback;
             StartActivityForResult(intent, requestCode);
         }
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data) {
             base.OnActivityResult(requestCode, resultCode, data);
-            if (_resultCallbackValue != null) {
-                _resultCallbackValue(requestCode, resultCode, data);
+            if (_resultCallback != null) {
+                _resultCallback(requestCode, resultCode, data);
                 // Cleared so each callback runs at most once.
-                _resultCallbackValue = null;
+                _resultCallback = null;
             }
         }
     }

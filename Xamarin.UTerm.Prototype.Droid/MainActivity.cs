@@ -62,7 +62,7 @@ namespace Xamarin.UTerm.Prototype.Droid
             FormsAppCompatActivity.ToolbarResource = Resource.Layout.Toolbar;
 
             Window?.AddFlags(WindowManagerFlags.KeepScreenOn);
-            DeleteAndRecreateDirectory();
+            DeleteServiceWorkerDirectories();
 
             // Initialize Xamarin Dependency Injections
             DependencyService.Register<IPlatformService, UTermAndroidPlatformService>();

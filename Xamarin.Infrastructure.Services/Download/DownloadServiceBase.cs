@@ -110,7 +110,7 @@ namespace Xamarin.Infrastructure.Services.Download
             return !string.IsNullOrEmpty(url) && url.StartsWith(PdfBaseUrl, StringComparison.OrdinalIgnoreCase) && _pdfLinks.Any(url.Contains);
         }
 
-        public abstract (bool isStorageRead, string filePath) SaveFileToStorage(string fileBase64String, string fileName);
+        public abstract (bool isSaved, string filePath) SaveFileToStorage(string fileBase64String, string fileName);
 
         public abstract bool OpenFileFromStorage(string filePath, string mimeType);
 

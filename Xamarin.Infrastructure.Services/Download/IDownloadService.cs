@@ -27,7 +27,7 @@ namespace Xamarin.Infrastructure.Services.Download
         string GetBlobDownloadJavascriptString(string blobUrl, string fileName, string mimeType);
 
         string GetFileName(string originalUrl, string blobName, string mimetype);
-        (bool isStorageRead, string filePath) SaveFileToStorage(string fileBase64String, string fileName);
+        (bool isSaved, string filePath) SaveFileToStorage(string fileBase64String, string fileName);
         bool OpenFileFromStorage(string filePath, string mimeType);
         void SaveAndOpenDownloadedFile(string base64String, string fileName, string mimeType);
         void SaveAndOpenPdfFile(string url);

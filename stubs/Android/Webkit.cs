@@ -269,27 +269,6 @@ namespace Android.Webkit
 
     public class ConsoleMessage : Java.Lang.Object
     {
-        public enum MessageLevel
-        {
-            Log,
-            Warning,
-            Error,
-        }
-
-        private readonly string _message;
-        private readonly string _sourceId;
-        private readonly MessageLevel _level;
-
-        public ConsoleMessage(string message, string sourceId, MessageLevel level)
-        {
-            _message = message;
-            _sourceId = sourceId;
-            _level = level;
-        }
-
-        public string Message() => _message;
-        public string SourceId() => _sourceId;
-        public MessageLevel InvokeMessageLevel() => _level;
     }
 
     public class CookieManager : Java.Lang.Object
