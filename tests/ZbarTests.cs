@@ -17,7 +17,7 @@ namespace Tests
         {
             const int width = 700, height = 320;
             var gray = Enumerable.Repeat((byte)255, width * height).ToArray();
-            Draw(gray, width, BarcodeFormat.QR_CODE, "https://example.com/L1", 20, 20, 280, 280);
+            Draw(gray, width, BarcodeFormat.QR_CODE, "https://example.com/zbar", 20, 20, 280, 280);
             Draw(gray, width, BarcodeFormat.EAN_13, "5901234123457", 340, 60, 320, 160);
             return (width, height, gray);
         }
@@ -55,7 +55,7 @@ namespace Tests
         {
             var found = Scan(scanner => { });
 
-            Assert.Contains((Symbol.Qrcode, "https://example.com/L1"), found);
+            Assert.Contains((Symbol.Qrcode, "https://example.com/zbar"), found);
             Assert.Contains((Symbol.Ean13, "5901234123457"), found);
         }
 
